@@ -102,7 +102,10 @@ namespace WellaTor
 
             // text command
             cmd.XmlCommandType = OracleXmlCommandType.None;
-            affected = cmd.ExecuteNonQuery();
+            using (cmd)
+            {
+                affected = cmd.ExecuteNonQuery();
+            }
 
             // return instance
             return affected;
@@ -132,7 +135,10 @@ namespace WellaTor
 
             // text command
             cmd.XmlCommandType = OracleXmlCommandType.None;
-            affected = cmd.ExecuteNonQuery();
+            using (cmd)
+            {
+                affected = cmd.ExecuteNonQuery();
+            }
 
             // return instance
             return affected;
@@ -158,6 +164,7 @@ namespace WellaTor
             cmd.Parameters.Add("ColumnPaymentRequestId", DbValue(paymentRequestId));
 
             // text command
+            using (cmd)
             using (OracleDataReader reader = cmd.ExecuteReader())
             {
                 // Always call Read before accessing data.
@@ -206,7 +213,11 @@ namespace WellaTor
             cmd.Parameters.Add(parmSlutDatum);
             cmd.Parameters.Add(parmSlutTid);
             cmd.Parameters.Add(parmTaxaTyp);
-            int affected = cmd.ExecuteNonQuery();
+            int affected;
+            using (cmd)
+            {
+                affected = cmd.ExecuteNonQuery();
+            }
 
             // get return value
             Oracle.ManagedDataAccess.Types.OracleDecimal odSum = (Oracle.ManagedDataAccess.Types.OracleDecimal)parmPris.Value;
@@ -236,6 +247,7 @@ namespace WellaTor
             cmd.Parameters.Add("ColumnRegNr", DbValue(queryRegNr));
 
             // text command
+            using (cmd)
             using (OracleDataReader reader = cmd.ExecuteReader())
             {
                 // Always call Read before accessing data.
@@ -301,6 +313,7 @@ namespace WellaTor
             }
 
             // text command
+            using (cmd)
             using (OracleDataReader reader = cmd.ExecuteReader())
             {
                 // Always call Read before accessing data.

@@ -71,10 +71,11 @@ namespace Oracle.ManagedDataAccess.Client
         public void Add(string name, object value) => Add(new OracleParameter(name, OracleDbType.Varchar2, value, ParameterDirection.Input));
     }
 
-    public class OracleCommand
+    public class OracleCommand : IDisposable
     {
         private readonly string _text;
         private readonly OracleConnection _connection;
+        private NpgsqlCommand _command;
 
         public OracleCommand(string text, OracleConnection connection)
         {
@@ -95,7 +96,7 @@ namespace Oracle.ManagedDataAccess.Client
             string sql = CommandType == CommandType.StoredProcedure
                 ? "SELECT " + _text + "(" + string.Join(",", inputs.Select((p, i) => "@p" + i)) + ")"
                 : Regex.Replace(_text, @"(\w+)\.NEXTVAL", "nextval('$1')", RegexOptions.IgnoreCase);
-            NpgsqlCommand cmd = new NpgsqlCommand(sql, _connection.Connection);
+            NpgsqlCommand cmd = _command = new NpgsqlCommand(sql, _connection.Connection);
             for (int i = 0; i < inputs.Count; i++)
             {
                 cmd.Parameters.AddWithValue(CommandType == CommandType.StoredProcedure ? "p" + i : inputs[i].ParameterName, inputs[i].Value ?? DBNull.Value);
@@ -119,6 +120,8 @@ namespace Oracle.ManagedDataAccess.Client
         }
 
         public OracleDataReader ExecuteReader() => new OracleDataReader(OracleException.Run(() => Build().ExecuteReader()));
+
+        public void Dispose() => _command?.Dispose();
     }
 
     public class OracleDataReader : IDisposable
