@@ -79,10 +79,9 @@ namespace WellaTor
             // Return value
             int affected = 0;
 
-            string statement = string.Empty;
             // The row id comes from the sequence; the payment fields are left for
             // UpdatePaymentRequest to fill in later.
-            statement = "INSERT INTO SELRAVEX.SWISH (id,RegNr,StartDatum,StartTid,SlutDatum,SlutTid,TaxaTyp,PrisParkering,PaymentRequestId,PayeePaymentReference,PayerAlias,PaymentMessage) " +
+            string statement = "INSERT INTO SELRAVEX.SWISH (id,RegNr,StartDatum,StartTid,SlutDatum,SlutTid,TaxaTyp,PrisParkering,PaymentRequestId,PayeePaymentReference,PayerAlias,PaymentMessage) " +
                 "VALUES (SWISH_SEQ.NEXTVAL,:ColumnRegNr,:ColumnStartDatum,:ColumnStartTid,:ColumnSlutDatum,:ColumnSlutTid,:ColumnTaxaTyp,:ColumnPrisParkering,:ColumnPaymentRequestId,:ColumnPayeePaymentReference,:ColumnPayerAlias,:ColumnPaymentMessage)";
             OracleCommand cmd = new OracleCommand(statement, _connection);
             // Parameters are bound by name, so their order in the collection does not have to
@@ -118,10 +117,9 @@ namespace WellaTor
             // Return value
             int affected = 0;
 
-            string statement = string.Empty;
             // Matching is on PaymentRequestId, so the number of rows changed tells whether the id
             // exists and is unique.
-            statement = "UPDATE SELRAVEX.SWISH SET PaymentReference=:ColumnPaymentReference,PaymentStatus=:ColumnPaymentStatus,DateCreated=:ColumnDateCreated,DatePaid=:ColumnDatePaid,ErrorCode=:ColumnErrorCode,ErrorMessage=:ColumnErrorMessage,AdditionalInformation=:ColumnAdditionalInformation WHERE PaymentRequestId=:ColumnPaymentRequestId";
+            string statement = "UPDATE SELRAVEX.SWISH SET PaymentReference=:ColumnPaymentReference,PaymentStatus=:ColumnPaymentStatus,DateCreated=:ColumnDateCreated,DatePaid=:ColumnDatePaid,ErrorCode=:ColumnErrorCode,ErrorMessage=:ColumnErrorMessage,AdditionalInformation=:ColumnAdditionalInformation WHERE PaymentRequestId=:ColumnPaymentRequestId";
             OracleCommand cmd = new OracleCommand(statement, _connection);
             cmd.BindByName = true;
             cmd.Parameters.Add("ColumnPaymentReference", DbValue(paymentReference));
@@ -157,8 +155,7 @@ namespace WellaTor
             // Return value
             OracleDataRetrieve dataRetrieve = null;
 
-            string statement = string.Empty;
-            statement = "SELECT PaymentRequestId,PaymentReference,PaymentStatus,DateCreated,DatePaid,ErrorCode,ErrorMessage,AdditionalInformation FROM SELRAVEX.SWISH WHERE PaymentRequestId=:ColumnPaymentRequestId";
+            string statement = "SELECT PaymentRequestId,PaymentReference,PaymentStatus,DateCreated,DatePaid,ErrorCode,ErrorMessage,AdditionalInformation FROM SELRAVEX.SWISH WHERE PaymentRequestId=:ColumnPaymentRequestId";
             OracleCommand cmd = new OracleCommand(statement, _connection);
             cmd.BindByName = true;
             cmd.Parameters.Add("ColumnPaymentRequestId", DbValue(paymentRequestId));
@@ -195,8 +192,7 @@ namespace WellaTor
         public double BeraknaPrisParkering(string startDatum, string startTid, string slutDatum, string slutTid, string taxaTyp)
         {
             // execute procedure
-            string queryOracle = string.Empty;
-            queryOracle = "SELRAVEX.f_swish_berakna_pris_parkering";
+            string queryOracle = "SELRAVEX.f_swish_berakna_pris_parkering";
             OracleCommand cmd = new OracleCommand(queryOracle, _connection);
             // Without BindByName the parameters bind by position, so the return value must be
             // added first and the inputs in the same order as the function's arguments.
@@ -213,10 +209,9 @@ namespace WellaTor
             cmd.Parameters.Add(parmSlutDatum);
             cmd.Parameters.Add(parmSlutTid);
             cmd.Parameters.Add(parmTaxaTyp);
-            int affected;
             using (cmd)
             {
-                affected = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
             }
 
             // get return value
@@ -233,13 +228,11 @@ namespace WellaTor
             // Return list
             List<OracleDataKund> list = new List<OracleDataKund>();
 
-            string statement = string.Empty;
-
             // compose phone, payer alias
             string payerAlias = LibUtility.GetPayerAlias(queryMobilNr);
 
             // Query list for phone, payer alias and regnr - register plate
-            statement = "SELECT RegNr,StartDatum,StartTid,SlutDatum,SlutTid,TaxaTyp,PrisParkering," +
+            string statement = "SELECT RegNr,StartDatum,StartTid,SlutDatum,SlutTid,TaxaTyp,PrisParkering," +
                 "PayerAlias,PaymentStatus,DateCreated,DatePaid,ErrorCode,ErrorMessage,AdditionalInformation FROM SELRAVEX.SWISH WHERE PayerAlias=:ColumnPayerAlias AND RegNr=:ColumnRegNr";
             OracleCommand cmd = new OracleCommand(statement, _connection);
             cmd.BindByName = true;
@@ -262,7 +255,7 @@ namespace WellaTor
                     if (!reader.IsDBNull(4)) { dataKund.SlutTid = reader.GetString(4); }
                     if (!reader.IsDBNull(5)) { dataKund.TaxaTyp = reader.GetString(5); }
                     // The amount is formatted in Swedish style, so 12.5 becomes "12,5".
-                    if (!reader.IsDBNull(6)) { dataKund.Amount = (reader.GetDouble(6).ToString(CultureInfo.CreateSpecificCulture("sv-SE"))); }
+                    if (!reader.IsDBNull(6)) { dataKund.Amount = reader.GetDouble(6).ToString(CultureInfo.CreateSpecificCulture("sv-SE")); }
                     if (!reader.IsDBNull(7)) { dataKund.PayerAlias = reader.GetString(7); }
                     if (!reader.IsDBNull(8)) { dataKund.PaymentStatus = reader.GetString(8); }
                     if (!reader.IsDBNull(9)) { dataKund.DateCreated = reader.GetString(9); }
@@ -287,7 +280,7 @@ namespace WellaTor
             // Return list
             List<OracleDataKund> list = new List<OracleDataKund>();
 
-            string statement = string.Empty;
+            string statement;
             OracleCommand cmd;
 
             if (queryMobilNr)
@@ -329,7 +322,7 @@ namespace WellaTor
                     if (!reader.IsDBNull(5)) { dataKund.TaxaTyp = reader.GetString(5); }
                     // Same Swedish formatting as in QueryListaKund, for example 12.5 becomes
                     // "12,5".
-                    if (!reader.IsDBNull(6)) { dataKund.Amount = (reader.GetDouble(6).ToString(CultureInfo.CreateSpecificCulture("sv-SE"))); }
+                    if (!reader.IsDBNull(6)) { dataKund.Amount = reader.GetDouble(6).ToString(CultureInfo.CreateSpecificCulture("sv-SE")); }
                     if (!reader.IsDBNull(7)) { dataKund.PayerAlias = reader.GetString(7); }
                     if (!reader.IsDBNull(8)) { dataKund.PaymentStatus = reader.GetString(8); }
                     if (!reader.IsDBNull(9)) { dataKund.DateCreated = reader.GetString(9); }
