@@ -28,8 +28,7 @@ namespace WellaTor
                 ora.Open();
 
                 // calculate price
-                double price = ora.BeraknaPrisParkering(startDatum, startTid, slutDatum, slutTid, taxaTyp);
-                rs.PrisParkering = price;
+                rs.PrisParkering = ora.BeraknaPrisParkering(startDatum, startTid, slutDatum, slutTid, taxaTyp);
 
                 // close database connection
                 ora.Close();
@@ -268,7 +267,6 @@ namespace WellaTor
         public OracleReturnStatusKund DBListaKund(string queryMobilNr, string queryRegNr)
         {
             OracleReturnStatusKund rs = new OracleReturnStatusKund();
-            List<OracleDataKund> dataKund = null;
             LibOracle ora = null;
             try
             {
@@ -277,8 +275,7 @@ namespace WellaTor
                 ora.Open();
 
                 // list all 
-                dataKund = ora.QueryListaKund(queryMobilNr, queryRegNr);
-                rs.KundData = dataKund;
+                rs.KundData = ora.QueryListaKund(queryMobilNr, queryRegNr);
 
                 // close database connection
                 ora.Close();
@@ -314,7 +311,6 @@ namespace WellaTor
         public OracleReturnStatusKund DBListaKundVal(bool queryMobilNr, string queryValue)
         {
             OracleReturnStatusKund rs = new OracleReturnStatusKund();
-            List<OracleDataKund> dataKund = null;
             LibOracle ora = null;
             try
             {
@@ -324,8 +320,7 @@ namespace WellaTor
                 ora.Open();
 
                 // list all 
-                dataKund = ora.QueryListaKundVal(queryMobilNr, queryValue);
-                rs.KundData = dataKund;
+                rs.KundData = ora.QueryListaKundVal(queryMobilNr, queryValue);
 
                 // close database connection
                 ora.Close();
@@ -350,7 +345,7 @@ namespace WellaTor
             if (rs.IsFailure)
             {
                 // The flag is logged as True or False so the log shows which column was searched.
-                string logging = string.Format("queryMobilNr={0};queryValue={1}", queryMobilNr.ToString(), queryValue);
+                string logging = string.Format("queryMobilNr={0};queryValue={1}", queryMobilNr, queryValue);
                 LibLog.Log("FAILURE:DBListaKundVal", logging, rs.Message);
             }
 
