@@ -8,7 +8,12 @@ if ! dpkg -s $PACKAGES > /dev/null 2>&1; then
     apt-get update
     DEBIAN_FRONTEND=noninteractive apt-get install -y $PACKAGES
 fi
-pg_ctlcluster 15 main status > /dev/null || pg_ctlcluster 15 main start
+# Ask the socket, not the pid file: a server killed with the machine can leave its pid
+# and lock files naming a process that has not been reaped yet.
+if ! pg_isready -q; then
+    rm -f /var/lib/postgresql/15/main/postmaster.pid /var/run/postgresql/.s.PGSQL.5432.lock
+    pg_ctlcluster 15 main start
+fi
 sql() { su postgres -c "psql -tAc \"$1\""; }
 if [ -z "$(sql "SELECT 1 FROM pg_roles WHERE rolname='selravex'")" ]; then
     sql "CREATE ROLE selravex LOGIN PASSWORD 'selravex'"
