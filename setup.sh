@@ -9,9 +9,10 @@ if ! dpkg -s $PACKAGES > /dev/null 2>&1; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y $PACKAGES
 fi
 # Ask the socket, not the pid file: a server killed with the machine can leave its pid
-# and lock files naming a process that has not been reaped yet.
+# and lock files naming a process that has not been reaped yet. pg_ctlcluster start
+# clears such a pid file itself, but not the socket's lock file.
 if ! pg_isready -q; then
-    rm -f /var/lib/postgresql/15/main/postmaster.pid /var/run/postgresql/.s.PGSQL.5432.lock
+    rm -f /var/run/postgresql/.s.PGSQL.5432.lock
     pg_ctlcluster 15 main start
 fi
 sql() { su postgres -c "psql -tAc \"$1\""; }
